@@ -1,0 +1,8 @@
+namespace ManagedInterfaces
+{
+	public interface ICaptureBackendConfig
+	{
+		bool UpdateEnabled { get; }
+		string UpdateUrl { get; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace ManagedInterfaces
+{
+	/// <summary>
+	/// Asks for the news URLs to be refreshed.
+	/// </summary>
+	public interface INewsRefresh
+	{
+		void RefreshNewsURLs();
+	}
+}

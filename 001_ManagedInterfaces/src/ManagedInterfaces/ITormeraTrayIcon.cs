@@ -1,0 +1,11 @@
+namespace ManagedInterfaces
+{
+	/// <summary>
+	/// Shows or hides the application's tray icon.
+	/// </summary>
+	public interface ITormeraTrayIcon
+	{
+		void Show();
+		void Hide();
+	}
+}
