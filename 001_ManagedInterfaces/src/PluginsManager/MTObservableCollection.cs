@@ -1,0 +1,8 @@
+using System.Collections.ObjectModel;
+
+namespace PluginsManager
+{
+	public class MTObservableCollection<T> : ObservableCollection<T>
+	{
+	}
+}
