@@ -472,4 +472,12 @@ namespace InplaceEditManager
             return button != null;
         }
     }
+
+    /// <summary>
+    /// An item container that is told when one of its children enters or leaves in-place editing.
+    /// </summary>
+    public interface ListBoxItemEditableContainer
+    {
+        void childEntersInEditMode(bool edit);
+    }
 }

@@ -64,7 +64,7 @@ namespace BelsaTra.GarmeRix
     }
 
     public static DependencyProperty UseDefaultFontProperty =
-        DependencyProperty.Register("UseDefaultFontProperty",
+        DependencyProperty.Register("UseDefaultFont",
                                     typeof(bool),
                                     typeof(FullNameInfoTip),
                                     new PropertyMetadata(false));

@@ -54,7 +54,7 @@ namespace BelsaTra.GarmeRix
 
 			try
 			{
-				User32.GetCursorPos(ref cursorClientPos);
+				User32.GetCursorPos(out cursorClientPos);
 
 				System.Windows.IInputElement inputElement = InputHitTest(
 					PointFromScreen(new System.Windows.Point((double)cursorClientPos.x, (double)cursorClientPos.y))

@@ -28,7 +28,7 @@ namespace BelsaTra.GarmeRix
 
 			IInputElement hit = this.InputHitTest(PointFromScreen(new Point(pt.x, pt.y)));
 			DependencyObject dobj = hit as DependencyObject;
-			UIElement uie = (dobj == null) ? null : GUIUtils.FindVisualAncestorByType<WPFListBoxItem>(dobj);
+			UIElement uie = (dobj == null) ? null : GUIUtils.FindVisualAncestorByType<WPFListViewBaseItem>(dobj);
 			// True only when the nearest list item ancestor of the element under the cursor is
 			// this row.
 			IsMouseReallyOver = (uie == this);

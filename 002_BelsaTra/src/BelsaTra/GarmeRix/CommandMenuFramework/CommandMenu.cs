@@ -242,7 +242,7 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
             }
         }
 
-        public void ShowFlyout(UIElement placementTarget)
+        public void ShowFlyout(UIElement placementTarget = null)
         {
             FlyoutPlacementTarget = placementTarget;
             IsSubmenuOpen = true;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -148,6 +149,192 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
         static CommandMenuItem_OnlyShortcut()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(CommandMenuItem_OnlyShortcut), new FrameworkPropertyMetadata(typeof(CommandMenuItem_OnlyShortcut)));
+        }
+    }
+
+    /// <summary>
+    /// How a command appears besides its entry in the flyout. OverlayWithLimit includes Overlay:
+    /// such a button counts against CommandMenu.MaxNumberOfItemsInOverlay.
+    /// </summary>
+    [Flags]
+    public enum CommandTypes
+    {
+        None = 0,
+        Overlay = 1,
+        OverlayWithLimit = Overlay | 2
+    }
+
+    /// <summary>
+    /// Picks the state of a CommandMenuItemMultiStates for the related items; -1 for none. The
+    /// program provides it.
+    /// </summary>
+    public interface IStateSelector
+    {
+        int GetStateIndex(List<object> relatedItems);
+    }
+
+    /// <summary>
+    /// One command of a CommandMenu. It acts on RelatedItems, the data items the menu is shown for,
+    /// which it hands on to its child items. Its flyout lists only the child items whose filter
+    /// passes their related items.
+    /// </summary>
+    public class CommandMenuItem : MenuItem, INotifyPropertyChanged
+    {
+        public static readonly DependencyProperty CommandTypeProperty = DependencyProperty.Register("CommandType", typeof(CommandTypes), typeof(CommandMenuItem), new PropertyMetadata(CommandTypes.None));
+        public static readonly DependencyProperty AdditionalStuffProperty = DependencyProperty.Register("AdditionalStuff", typeof(object), typeof(CommandMenuItem), new PropertyMetadata(null));
+        public static readonly DependencyProperty InfoProperty = DependencyProperty.Register("Info", typeof(object), typeof(CommandMenuItem), new PropertyMetadata(null));
+        public static readonly DependencyProperty GroupProperty = DependencyProperty.Register("Group", typeof(object), typeof(CommandMenuItem), new PropertyMetadata(null));
+        public static readonly DependencyProperty ItemFilterProperty = DependencyProperty.Register("ItemFilter", typeof(IItemFilter), typeof(CommandMenuItem), new PropertyMetadata(null));
+        public static readonly DependencyProperty IconTemplateSelectorProperty = DependencyProperty.Register("IconTemplateSelector", typeof(DataTemplateSelector), typeof(CommandMenuItem), new PropertyMetadata(null));
+        public static readonly DependencyProperty HelpSectionProperty = DependencyProperty.Register("HelpSection", typeof(string), typeof(CommandMenuItem), new PropertyMetadata(null));
+
+        private List<object> relatedItems = new List<object>();
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public CommandTypes CommandType
+        {
+            get { return (CommandTypes)GetValue(CommandTypeProperty); }
+            set { SetValue(CommandTypeProperty, value); }
+        }
+
+        public object AdditionalStuff
+        {
+            get { return GetValue(AdditionalStuffProperty); }
+            set { SetValue(AdditionalStuffProperty, value); }
+        }
+
+        public object Info
+        {
+            get { return GetValue(InfoProperty); }
+            set { SetValue(InfoProperty, value); }
+        }
+
+        public object Group
+        {
+            get { return GetValue(GroupProperty); }
+            set { SetValue(GroupProperty, value); }
+        }
+
+        public IItemFilter ItemFilter
+        {
+            get { return (IItemFilter)GetValue(ItemFilterProperty); }
+            set { SetValue(ItemFilterProperty, value); }
+        }
+
+        public DataTemplateSelector IconTemplateSelector
+        {
+            get { return (DataTemplateSelector)GetValue(IconTemplateSelectorProperty); }
+            set { SetValue(IconTemplateSelectorProperty, value); }
+        }
+
+        public string HelpSection
+        {
+            get { return (string)GetValue(HelpSectionProperty); }
+            set { SetValue(HelpSectionProperty, value); }
+        }
+
+        /// <summary>
+        /// Setting the list hands it to every child item and refilters the views.
+        /// </summary>
+        public virtual List<object> RelatedItems
+        {
+            get { return relatedItems; }
+            set
+            {
+                relatedItems = value;
+                foreach (CommandMenuItem child in Children)
+                    child.RelatedItems = value;
+                RefreshViews();
+            }
+        }
+
+        /// <summary>
+        /// The owning menu: the nearest CommandMenu up the logical parents, this item included.
+        /// </summary>
+        public CommandMenu CommandMenu
+        {
+            get
+            {
+                DependencyObject d = this;
+                while (d != null && !(d is CommandMenu))
+                    d = LogicalTreeHelper.GetParent(d);
+                return d as CommandMenu;
+            }
+        }
+
+        /// <summary>
+        /// The child command items, those the flyout filters out included.
+        /// </summary>
+        protected internal virtual IEnumerable<CommandMenuItem> Children
+        {
+            get { return ItemsForViews.OfType<CommandMenuItem>(); }
+        }
+
+        /// <summary>
+        /// The items the views are built from, none of them filtered out: the bound source, or the
+        /// items given directly, which are this item's logical children.
+        /// </summary>
+        protected virtual IList ItemsForViews
+        {
+            get { return (ItemsSource ?? LogicalTreeHelper.GetChildren(this).OfType<CommandMenuItem>()).Cast<object>().ToList(); }
+        }
+
+        internal bool IsItemVisible
+        {
+            get { return Visibility == Visibility.Visible; }
+        }
+
+        /// <summary>
+        /// The filter's verdict on the related items; true without a filter.
+        /// </summary>
+        protected internal virtual bool PassRelatedItems()
+        {
+            return ItemFilter?.PassRelatedItems(RelatedItems) ?? true;
+        }
+
+        /// <summary>
+        /// The filter's verdict on one data item; true without a filter.
+        /// </summary>
+        internal bool PassItem(object item)
+        {
+            return ItemFilter?.PassItem(item) ?? true;
+        }
+
+        /// <summary>
+        /// Containers are not filtered; any container there is passes.
+        /// </summary>
+        internal bool PassItemContainer(FrameworkElement container)
+        {
+            return container != null;
+        }
+
+        /// <summary>
+        /// The flyout shows only the child items that pass their related items; the children then
+        /// refresh their own flyouts. Items that are no child items, such as the states of a
+        /// CommandMenuItemMultiStates, are never filtered out.
+        /// </summary>
+        internal virtual void RefreshViews()
+        {
+            HashSet<CommandMenuItem> children = new HashSet<CommandMenuItem>(Children);
+            Items.Filter = item => !(item is CommandMenuItem child) || !children.Contains(child) || child.PassRelatedItems();
+            foreach (CommandMenuItem child in children)
+                child.RefreshViews();
+        }
+
+        internal void RaiseOnClick()
+        {
+            OnClick();
+        }
+
+        internal virtual ICommand GetCommand()
+        {
+            return Command;
+        }
+
+        protected void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

@@ -106,7 +106,7 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
             }
             catch (Exception e)
             {
-                Logger.Instance().WriteLog(LogLevels.error, "CommandMenuWrapper.OnShow error: " + e.Message);
+                Logger.Instance().WriteLog(LogLevels.Error, "CommandMenuWrapper.OnShow error: " + e.Message);
                 return;
             }
             // The adorner is added even when the overlay should not be seen; it is only made

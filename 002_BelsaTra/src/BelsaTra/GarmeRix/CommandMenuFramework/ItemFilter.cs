@@ -47,4 +47,13 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
 
         protected virtual bool PassSingleItem(T item) => true;
     }
+
+    /// <summary>
+    /// Decides from the related items whether a command applies to them.
+    /// </summary>
+    public interface IItemFilter
+    {
+        bool PassItem(object item);
+        bool PassRelatedItems(List<object> items);
+    }
 }
