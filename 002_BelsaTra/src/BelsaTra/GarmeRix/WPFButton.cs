@@ -12,6 +12,11 @@ namespace BelsaTra.GarmeRix
         public static readonly DependencyProperty ImageSourceProperty = DependencyProperty.Register("ImageSource", typeof(ImageSource), typeof(WPFButton), new PropertyMetadata(null));
         public static readonly DependencyProperty IconContentProperty = DependencyProperty.Register("IconContent", typeof(object), typeof(WPFButton), new PropertyMetadata(null));
 
+        static WPFButton()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(WPFButton), new FrameworkPropertyMetadata(typeof(WPFButton)));
+        }
+
         public ImageSource ImageSource
         {
             get { return (ImageSource)GetValue(ImageSourceProperty); }

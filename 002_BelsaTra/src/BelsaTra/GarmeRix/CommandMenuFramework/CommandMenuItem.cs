@@ -246,6 +246,7 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
                 foreach (CommandMenuItem child in Children)
                     child.RelatedItems = value;
                 RefreshViews();
+                OnPropertyChanged(nameof(RelatedItems));
             }
         }
 

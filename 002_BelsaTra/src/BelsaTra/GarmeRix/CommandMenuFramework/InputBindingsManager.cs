@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using System.Windows.Data;
 using System.Windows.Input;
 
 namespace BelsaTra.GarmeRix.CommandMenuFramework
@@ -40,16 +41,21 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
                 KeyGesture gesture = KeyGestureHelper.GetKeyGesture(item.InputGestureText);
                 if (command != null && gesture != null && item.PassRelatedItems())
                 {
-                    Add(menu, new KeyBinding(command, gesture) { CommandParameter = item.CommandParameter });
+                    Add(menu, item, new KeyBinding(command, gesture));
                     if (menu.RegisteredTarget != null)
-                        Add(menu.RegisteredTarget, new KeyBinding(command, gesture) { CommandParameter = item.CommandParameter });
+                        Add(menu.RegisteredTarget, item, new KeyBinding(command, gesture));
                 }
                 AddInputBindings(menu, item);
             }
         }
 
-        private static void Add(UIElement element, InputBinding binding)
+        /// <summary>
+        /// The binding follows the item's command parameter, which may change with the related
+        /// items after the binding was made.
+        /// </summary>
+        private static void Add(UIElement element, CommandMenuItem item, InputBinding binding)
         {
+            BindingOperations.SetBinding(binding, InputBinding.CommandParameterProperty, new Binding(nameof(item.CommandParameter)) { Source = item });
             element.InputBindings.Add(binding);
             addedBindings.Add(Tuple.Create(element, binding));
         }
