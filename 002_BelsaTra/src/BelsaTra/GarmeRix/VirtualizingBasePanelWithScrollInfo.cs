@@ -94,10 +94,10 @@ namespace BelsaTra.GarmeRix
         protected override Size MeasureOverride(Size availableSize)
         {
             UpdateScrollInfo(availableSize);
-            // The layout may have been rebuilt above, so the extent is taken again from it.
-            SetExtent(CalculateExtent(availableSize, ItemCount));
-
             int itemCount = ItemCount;
+            // The layout may have been rebuilt above, so the extent is taken again from it.
+            SetExtent(CalculateExtent(availableSize, itemCount));
+
             int first, last;
             GetExtendedVisibleRange(out first, out last);
             last = Math.Min(last, itemCount - 1);
