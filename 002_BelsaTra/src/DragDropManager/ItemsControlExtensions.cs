@@ -10,12 +10,12 @@ namespace DragDropManager
     public static class ItemsControlExtensions
     {
         /// <summary>
-        /// The item container of itemsControl, or of a list nested in it, that holds child; null
-        /// when child is in none.
+        /// The item container of itemsControl itself that holds child, past the containers of
+        /// lists inside its items; null when child is in none.
         /// </summary>
         public static UIElement GetItemContainer(this ItemsControl itemsControl, DependencyObject child)
         {
-            DependencyObject found = child.FindAncestor(d => d == itemsControl || ItemsControl.ItemsControlFromItemContainer(d) != null);
+            DependencyObject found = child.FindAncestor(d => d == itemsControl || ItemsControl.ItemsControlFromItemContainer(d) == itemsControl);
             return found != itemsControl ? found as UIElement : null;
         }
 

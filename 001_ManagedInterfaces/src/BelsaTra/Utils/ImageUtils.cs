@@ -8,8 +8,9 @@ namespace BelsaTra.Utils
     public static class ImageUtils
     {
         /// <summary>
-        /// Reads the whole file into a frozen bitmap, so the file is not held open. Returns null for
-        /// a null, empty, missing or unreadable path.
+        /// Reads the whole file into a frozen bitmap, so the file is not held open. The file is read
+        /// afresh, past WPF's cache of bitmaps by URI, so a picture rewritten at the same path shows.
+        /// Returns null for a null, empty, missing or unreadable path.
         /// </summary>
         public static ImageSource GetImageFromFile(string path)
         {
@@ -21,6 +22,7 @@ namespace BelsaTra.Utils
                 BitmapImage image = new BitmapImage();
                 image.BeginInit();
                 image.CacheOption = BitmapCacheOption.OnLoad;
+                image.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
                 image.UriSource = new Uri(Path.GetFullPath(path));
                 image.EndInit();
                 image.Freeze();

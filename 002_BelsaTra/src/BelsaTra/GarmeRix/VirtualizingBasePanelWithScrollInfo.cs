@@ -183,8 +183,11 @@ namespace BelsaTra.GarmeRix
             {
                 case NotifyCollectionChangedAction.Remove:
                 case NotifyCollectionChangedAction.Replace:
-                case NotifyCollectionChangedAction.Move:
                     RemoveInternalChildRange(args.Position.Index, args.ItemUICount);
+                    break;
+                // Position is the moved item's new place; its container is at OldPosition.
+                case NotifyCollectionChangedAction.Move:
+                    RemoveInternalChildRange(args.OldPosition.Index, args.ItemUICount);
                     break;
             }
             computeSizeOfItems();

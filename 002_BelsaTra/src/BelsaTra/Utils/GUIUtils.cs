@@ -37,13 +37,13 @@ namespace BelsaTra.Utils
         }
 
         /// <summary>
-        /// d itself or its nearest visual ancestor that is a T; null for a null or non-visual d.
+        /// d itself or its nearest ancestor that is a T; null for a null d. The walk is
+        /// FindAncestor's, so it climbs out of inline content, such as a Run that a hit test
+        /// returns, through the logical parent.
         /// </summary>
         public static T FindVisualAncestorByType<T>(DependencyObject d) where T : DependencyObject
         {
-            while (d != null && !(d is T))
-                d = VisualParent(d);
-            return d as T;
+            return FindAncestor<T>(d);
         }
 
         /// <summary>
