@@ -9,8 +9,9 @@ using SolneTor;
 namespace Example
 {
     /// <summary>
-    /// A list of tracks with a command menu: Play as an overlay button on one track, Remove in the
-    /// flyout and on Ctrl+D for the selected tracks.
+    /// A list of tracks with a command menu for the hovered track, or for the selected tracks when
+    /// it is one of them: Play as an overlay button for one track, Remove in the flyout and on
+    /// Ctrl+D while the overlay shows.
     /// </summary>
     public partial class MainWindow : Window
     {

@@ -118,9 +118,9 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
             base.OnClick();
             wrapper.AdornedElement = this.FindAncestor<MoreButtonAdorner>()?.AdornedElement as FrameworkElement;
             wrapper.UpdateRelatedItems();
-            // The flyout is part of the menu's template, which exists only while the menu is shown.
-            wrapper.Show();
-            CommandMenu.ShowFlyout(this);
+            // The menu moves to the button's container when the wrapper's timer shows it; the
+            // flyout, part of the menu's template, opens once the menu is there.
+            wrapper.Show(() => CommandMenu.ShowFlyout(this));
         }
     }
 }

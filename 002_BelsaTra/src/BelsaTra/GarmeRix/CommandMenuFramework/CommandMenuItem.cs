@@ -47,6 +47,9 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
             get { return base.RelatedItems; }
             set
             {
+                // The states get them too, for their filters and command parameters.
+                foreach (CommandMenuItem state in Items.OfType<CommandMenuItem>())
+                    state.RelatedItems = value;
                 base.RelatedItems = value;
                 UpdateState();
             }
@@ -98,6 +101,7 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
             BindingOperations.ClearBinding(this, ItemFilterProperty);
             BindingOperations.ClearBinding(this, IconTemplateSelectorProperty);
             BindingOperations.ClearBinding(this, HelpSectionProperty);
+            BindingOperations.ClearBinding(this, CommandParameterProperty);
             // Removes from the menu the key binding whose gesture display string matches, so the
             // old state's shortcut is dropped.
             if (!string.IsNullOrEmpty(currentStateItem.InputGestureText) && CommandMenu != null)
@@ -126,6 +130,7 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
             this.SetBinding(GroupProperty,                   new Binding(nameof(Group))                 { Source = currentStateItem });
             this.SetBinding(IconTemplateSelectorProperty,    new Binding(nameof(IconTemplateSelector))  { Source = currentStateItem });
             this.SetBinding(HelpSectionProperty,             new Binding(nameof(HelpSection))           { Source = currentStateItem });
+            this.SetBinding(CommandParameterProperty,        new Binding(nameof(CommandParameter))      { Source = currentStateItem });
         }
 
         protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e) => OnClick();
@@ -189,6 +194,7 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
         public static readonly DependencyProperty HelpSectionProperty = DependencyProperty.Register("HelpSection", typeof(string), typeof(CommandMenuItem), new PropertyMetadata(null));
 
         private List<object> relatedItems = new List<object>();
+        private List<CommandMenuItem> directItems = new List<CommandMenuItem>();
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -274,11 +280,22 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
 
         /// <summary>
         /// The items the views are built from, none of them filtered out: the bound source, or the
-        /// items given directly, which are this item's logical children.
+        /// items given directly. Those are this item's logical children, but an ItemsControl has
+        /// none while the filter hides all its items; then the list read last stands in, less the
+        /// items taken out since.
         /// </summary>
         protected virtual IList ItemsForViews
         {
-            get { return (ItemsSource ?? LogicalTreeHelper.GetChildren(this).OfType<CommandMenuItem>()).Cast<object>().ToList(); }
+            get
+            {
+                if (ItemsSource != null)
+                    return ItemsSource.Cast<object>().ToList();
+                if (HasItems)
+                    directItems = LogicalTreeHelper.GetChildren(this).OfType<CommandMenuItem>().ToList();
+                else
+                    directItems = directItems.Where(i => LogicalTreeHelper.GetParent(i) == this).ToList();
+                return directItems;
+            }
         }
 
         internal bool IsItemVisible
@@ -326,6 +343,15 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
         internal void RaiseOnClick()
         {
             OnClick();
+        }
+
+        /// <summary>
+        /// An entry that runs its command closes the flyout; no MenuBase above the menu does.
+        /// </summary>
+        protected override void OnClick()
+        {
+            base.OnClick();
+            CommandMenu?.HideFlyout();
         }
 
         internal virtual ICommand GetCommand()

@@ -1,8 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
+using System.Windows.Threading;
 using BelsaTra.Utils;
 
 namespace BelsaTra.GarmeRix.CommandMenuFramework
@@ -20,6 +22,27 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
         public Type ContainerType { get; protected set; } = typeof(ContentPresenter);
 
         public ItemsControl ItemsControl => parent as ItemsControl;
+
+        /// <summary>
+        /// Containers generated later, for new items or by scrolling, get their more buttons too.
+        /// </summary>
+        protected override void Register()
+        {
+            base.Register();
+            ItemsControl.ItemContainerGenerator.StatusChanged += Generator_StatusChanged;
+        }
+
+        protected override void Unregister()
+        {
+            base.Unregister();
+            ItemsControl.ItemContainerGenerator.StatusChanged -= Generator_StatusChanged;
+        }
+
+        void Generator_StatusChanged(object sender, EventArgs e)
+        {
+            if (ItemsControl.ItemContainerGenerator.Status == GeneratorStatus.ContainersGenerated)
+                parent.Dispatcher.BeginInvoke(new Action(UpdateAllMoreButtons), DispatcherPriority.Loaded);
+        }
 
         protected override FrameworkElement GetHitContainer(MouseEventArgs e)
         {

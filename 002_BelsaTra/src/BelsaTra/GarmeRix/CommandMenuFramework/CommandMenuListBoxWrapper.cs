@@ -19,29 +19,43 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
 
         public ListBox ListBox => parent as ListBox;
 
+        /// <summary>
+        /// Only the wrapper of the list's OverlayCommandMenu, the menu that TouchMultiSelection
+        /// hides, registers the list there, so each list is registered once.
+        /// </summary>
+        bool isTouchRegistered;
+
         protected override void Register()
         {
             base.Register();
             ListBox.SelectionChanged += ListBox_SelectionChanged;
-            TouchMultiSelection.Instance.RegisterListBox(ListBox);
+            isTouchRegistered = OverlayHelper.GetOverlayCommandMenu(ListBox) == CommandMenu;
+            if (isTouchRegistered)
+                TouchMultiSelection.Instance.RegisterListBox(ListBox);
         }
 
         protected override void Unregister()
         {
             base.Unregister();
             ListBox.SelectionChanged -= ListBox_SelectionChanged;
-            TouchMultiSelection.Instance.UnregisterListBox(ListBox);
+            if (isTouchRegistered)
+                TouchMultiSelection.Instance.UnregisterListBox(ListBox);
         }
 
         /// <summary>
-        /// Only the wrapper the menu was shown by last follows its selection.
+        /// Only the wrapper the menu was shown by last follows its selection. While the menu is
+        /// shown, its shortcuts follow the new related items.
         /// </summary>
         void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (OverlayHelper.GetCommandMenuWrappers(CommandMenu).LastVisibleWrapper != this)
                 return;
             UpdateRelatedItemsTimer.Schedule(() =>
-                CommandMenu.RelatedItems = CommandMenu.Target == parent ? GetRelatedItemsOnHide() : GetRelatedItems());
+            {
+                CommandMenu.RelatedItems = CommandMenu.Target == parent ? GetRelatedItemsOnHide() : GetRelatedItems();
+                if (CommandMenu.IsVisible)
+                    InputBindingsManager.UpdateInputBindings(CommandMenu);
+            });
         }
 
         protected override List<object> GetRelatedItems()

@@ -64,14 +64,20 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
             }
         }
 
-        public void Show()
+        /// <summary>
+        /// The action shown, when given, runs once the menu is placed over the adorned element.
+        /// </summary>
+        public void Show(Action shown = null)
         {
             // If the menu is already up over the same element, Show only cancels whatever is
             // pending on ShowHideTimer, such as a hide scheduled by MouseLeave.
             if (commandMenu.IsVisible && !needRefresh)
+            {
                 Cancel();
+                shown?.Invoke();
+            }
             else
-                ShowHideTimer.Schedule(OnShow, commandMenu.GetShowHideDelay(AdornedElement));
+                ShowHideTimer.Schedule(() => { OnShow(); if (!needRefresh) shown?.Invoke(); }, commandMenu.GetShowHideDelay(AdornedElement));
         }
 
         void OnShow()
@@ -114,8 +120,8 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
             adorner.Opacity = commandMenu.IsOverlayVisible ? 1 : 0;
             commandMenu.RegisteredTarget = parent;
             commandMenu.Target = adorned;
-            InputBindingsManager.UpdateInputBindings(commandMenu);
             UpdateRelatedItems();
+            InputBindingsManager.UpdateInputBindings(commandMenu);
 
             // Every show creates a new adorner. Moving onto the overlay keeps the menu, and
             // leaving it schedules a hide.
@@ -297,7 +303,7 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
             }
         }
 
-        void UpdateAllMoreButtons()
+        protected void UpdateAllMoreButtons()
         {
             if (IsTabletMode)
                 AddAllMoreButtons();
