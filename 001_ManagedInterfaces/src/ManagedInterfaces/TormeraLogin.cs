@@ -23,10 +23,10 @@ namespace ManagedInterfaces
 		void openLogInDialog();
 		void openSignUpFacebookDialog();
 		/// <summary>
-		/// The error message type is passed in by the caller rather than returned, so it cannot
-		/// report why a login failed.
+		/// The error message type comes back through an out parameter, so it reports why a login
+		/// failed.
 		/// </summary>
-		bool logIn(string username, string password, LoginErrorMessageType errorMessageType);
+		bool logIn(string username, string password, out LoginErrorMessageType errorMessageType);
 		/// <summary>
 		/// Notify the modules that the first Login for this user has been made
 		/// </summary>
