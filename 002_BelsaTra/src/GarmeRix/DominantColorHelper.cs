@@ -21,11 +21,13 @@ namespace GarmeRix
             if (string.IsNullOrWhiteSpace(imagePath))
                 return null;
 
-            // The bitmap is not disposed here, so the image file stays open until it is collected.
-            var bitmap = (Bitmap)Image.FromFile(imagePath);
-            var color = GetDominantColor(ct, bitmap);
+            // The bitmap is disposed once sampled, which closes the image file.
+            using (var bitmap = (Bitmap)Image.FromFile(imagePath))
+            {
+                var color = GetDominantColor(ct, bitmap);
 
-            return ConvertColorToWpf(color);
+                return ConvertColorToWpf(color);
+            }
         }
 
         public static System.Windows.Media.Color? GetDominantColor(CancellationToken ct, ImageSource imgSource)
@@ -38,10 +40,11 @@ namespace GarmeRix
             if (imgSource.Dispatcher != null)
                 return null;
 
-            var bitmap = ConvertBitmapSource2WinFormsBitmap(imgSource);
-
-            var color = GetDominantColor(ct, bitmap);
-            return ConvertColorToWpf(color);
+            using (var bitmap = ConvertBitmapSource2WinFormsBitmap(imgSource))
+            {
+                var color = GetDominantColor(ct, bitmap);
+                return ConvertColorToWpf(color);
+            }
         }
 
         private static Bitmap ConvertBitmapSource2WinFormsBitmap(ImageSource imageSource)
@@ -53,8 +56,10 @@ namespace GarmeRix
                 var enc = new System.Windows.Media.Imaging.BmpBitmapEncoder();
                 enc.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(bs));
                 enc.Save(outStream);
-                // The bitmap is created from the stream while the stream is still open.
-                bitmap = new System.Drawing.Bitmap(outStream);
+                // GDI+ reads a stream's bitmap from the stream for as long as it lives, so a copy
+                // that does not depend on the stream is returned.
+                using (var streamBitmap = new System.Drawing.Bitmap(outStream))
+                    bitmap = new System.Drawing.Bitmap(streamBitmap);
             }
             return bitmap;
         }

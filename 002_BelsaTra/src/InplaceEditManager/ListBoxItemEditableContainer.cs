@@ -252,6 +252,7 @@ namespace InplaceEditManager
         // For TextBlock in mode segment
         private void WPFListBox_PreviewMouseLeftButtonDown_TextBlockMode(object sender, MouseButtonEventArgs e)
         {
+            StopPendingClick();
             clickOnItem = getListboxItem(e); // This feature event can get fired, also if we click not on any item (at the end of list)
             // Focus is sampled before the click is processed, which tells a click on an already
             // focused list apart from the click that focuses it.
@@ -269,8 +270,20 @@ namespace InplaceEditManager
             doubleClickTimer.Stop();
         }
 
+        /// <summary>
+        /// A new press ends the single click still waiting on the timer, so that click cannot
+        /// enter edit mode for the item of this press. A press that starts an edit starts the timer
+        /// again; a double click is already marked before this runs.
+        /// </summary>
+        private void StopPendingClick()
+        {
+            doubleClickTimer.Stop();
+            milliseconds = 0;
+        }
+
         private void WPFListBox_PreviewMouseLeftButtonDown_ClickMouseMode(object sender, MouseButtonEventArgs e)
         {
+            StopPendingClick();
             clickOnItem = getListboxItem(e); // This feature event can get fired, also if we click not on any item (at the end of list)
             isKeyboardFocused = (clickOnItem != null && clickOnItem.IsKeyboardFocused) || listBox.IsKeyboardFocused;
 

@@ -45,7 +45,8 @@ namespace BelsaTra.GarmeRix
           }
           else
           {
-            bitmapImage = new BitmapImage(new Uri(image.Source.ToString()));
+            // A drawing or other non-bitmap source has no bitmap to convert, so it stays as it is.
+            return;
           }
           // Gray32Float has no alpha channel, so the original bitmap is applied as an OpacityMask
           // to keep transparent areas transparent.

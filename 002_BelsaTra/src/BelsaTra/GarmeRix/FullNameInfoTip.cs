@@ -162,6 +162,8 @@ namespace BelsaTra.GarmeRix
       {
         if (isTrimmed(textBlock))
         {
+          // A show that was hidden before, while its text was not trimmed, is made visible again.
+          Visibility = Visibility.Visible;
           AdjustToDPI();
           AdjustSizeAndPosition();
         }
@@ -185,8 +187,21 @@ namespace BelsaTra.GarmeRix
       LayoutTransform = new ScaleTransform(isZoomable, isZoomable);
     }
 
+    private double? baseHorizontalOffset;
+    private double? baseVerticalOffset;
+
     private void AdjustSizeAndPosition()
     {
+      // Every placement starts from the offsets the tooltip had before its first one, so the
+      // shifts below do not add up over repeated shows.
+      if (baseHorizontalOffset == null)
+      {
+        baseHorizontalOffset = HorizontalOffset;
+        baseVerticalOffset = VerticalOffset;
+      }
+      HorizontalOffset = baseHorizontalOffset.Value;
+      VerticalOffset = baseVerticalOffset.Value;
+
       switch (ResizeMode)
       {
         case ResizeModeInfoTip.ResizeToParent:

@@ -101,9 +101,11 @@ namespace BelsaTra.GarmeRix
       else
       {
         // The minimum is cleared so it cannot hold the column open. The current width is saved
-        // first, so a width dragged by the user comes back.
+        // first, so a width dragged by the user comes back; a column already hidden keeps the
+        // width saved before.
         columnRep.MinWidth = 0;
-        _width = columnRep.Width;
+        if (columnRep.Width != new GridLength(0))
+          _width = columnRep.Width;
         columnRep.Width = new GridLength(0);
       }
     }

@@ -20,7 +20,7 @@ namespace BelsaTra.GarmeRix
             set { SetValue(IsActiveProperty, value); }
         }
         public static readonly DependencyProperty IsActiveProperty =
-               DependencyProperty.Register("IsActive", typeof(bool), typeof(HideableControl), new PropertyMetadata(true));
+               DependencyProperty.Register("IsActive", typeof(bool), typeof(HideableControl), new PropertyMetadata(true, OnPropertyChanged));
 
 
         public DataTemplate ActivatableDataTemplate
@@ -58,8 +58,8 @@ namespace BelsaTra.GarmeRix
 
         void UpdateState()
         {
-            // If IsActive is false or any input is null, the current template and content stay as
-            // they are and nothing is cleared.
+            // If IsActive is false or any input is null, nothing matches, so the template and
+            // content are cleared.
             if (IsActive && ActivatableDataTemplate != null && TriggerBinding != null && Value != null)
             {
                 // Both sides are lowered before comparing, so an enum value Open and a Value of
@@ -73,6 +73,10 @@ namespace BelsaTra.GarmeRix
                     SetTemplate(null);
                 }
 
+            }
+            else
+            {
+                SetTemplate(null);
             }
         }
 

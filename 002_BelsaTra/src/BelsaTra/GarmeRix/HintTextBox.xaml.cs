@@ -34,9 +34,10 @@ namespace BelsaTra.GarmeRix
             // back by this handler.
             textBox.TextChanged += new TextChangedEventHandler(textBox_TextChanged);
 
-            // Return pressed inside the inner text box reaches this control and raises Enter.
-            CommandManager.RegisterClassCommandBinding(typeof(HintTextBox), new CommandBinding(EnterCommand, OnExecuteEnterCommand));
-            CommandManager.RegisterClassInputBinding(typeof(HintTextBox), new InputBinding(EnterCommand, new KeyGesture(Key.Return)));
+            // Return pressed inside the inner text box reaches this control and raises Enter. The
+            // bindings belong to this instance, since each one has its own command.
+            CommandBindings.Add(new CommandBinding(EnterCommand, OnExecuteEnterCommand));
+            InputBindings.Add(new InputBinding(EnterCommand, new KeyGesture(Key.Return)));
         }
 
         public RoutedCommand EnterCommand

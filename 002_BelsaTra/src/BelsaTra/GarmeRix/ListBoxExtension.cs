@@ -135,10 +135,10 @@ namespace BelsaTra.GarmeRix
 			if (!element.IsVisible) return false;
 
 			// Bounds are taken in the panel's coordinates; any overlap with the panel area counts,
-			// so partly clipped items are visible.
+			// so partly clipped items are visible, but an item that only touches an edge is not.
 			align.Rect bounds = element.TransformToAncestor(parent).TransformBounds(new Rect(0.0, 0.0, element.ActualWidth, element.ActualHeight));
 			align.Rect rect = new align.Rect(0.0, 0.0, parent.ActualWidth, parent.ActualHeight);
-			return rect.IntersectsWith(bounds);
+			return bounds.Left < rect.Right && bounds.Right > rect.Left && bounds.Top < rect.Bottom && bounds.Bottom > rect.Top;
 		}
 	}
 }

@@ -24,19 +24,23 @@ namespace BelsaTra.GarmeRix
 
             nestingDepth++;
 
-            using (new ScopedTraceNET(String.Format("{0}.InitializeXamlComponent", type.Name)))
+            try
             {
-                fn();
+                using (new ScopedTraceNET(String.Format("{0}.InitializeXamlComponent", type.Name)))
+                {
+                    fn();
+                }
             }
-
-            // If fn throws, the depth is not decremented and the top-level timer is not disposed,
-            // so later calls never see depth 0 again.
-            nestingDepth--;
-
-            if (nestingDepth == 0)
+            finally
             {
-                topLevelInitializeXamlComponent.Dispose();
-                topLevelInitializeXamlComponent = null;
+                // Also when fn throws, so later calls see depth 0 again.
+                nestingDepth--;
+
+                if (nestingDepth == 0)
+                {
+                    topLevelInitializeXamlComponent.Dispose();
+                    topLevelInitializeXamlComponent = null;
+                }
             }
         }
 

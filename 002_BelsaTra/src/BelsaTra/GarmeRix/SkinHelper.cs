@@ -317,7 +317,7 @@ namespace BelsaTra.GarmeRix
                 try
                 {
                     // The colour function runs through TaskUtil.Exec; a null result or an
-                    // exception from fn yields black.
+                    // exception from fn yields black, but a cancellation ends the request.
                     var color = await TaskUtil.Exec("GetColorOrDefault", () => GetColorOrDefault(fn, Colors.Black, ct));
                     imageAccentOriginalColor = color;
 
@@ -355,7 +355,7 @@ namespace BelsaTra.GarmeRix
                 var color = fn(ct);
                 return color != null ? color.Value : defaultColor;
             }
-            catch(Exception ex)
+            catch(Exception ex) when (!(ex is OperationCanceledException))
             {
                 Logger.Instance().WriteLog(LogLevels.Error, $"{nameof(SkinHelper)}.{nameof(GetColorOrDefault)}() failed: {ex.Message}");
                 return defaultColor;

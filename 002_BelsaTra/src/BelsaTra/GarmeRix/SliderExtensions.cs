@@ -38,8 +38,8 @@ namespace BelsaTra.GarmeRix
             }
             else
             {                
-                // The tooltip and its handlers are created once per slider, on the first non-null
-                // content.
+                // The tooltip is created on the first non-null content, and again after the
+                // content was cleared; its handlers are attached once per slider.
                 if (GetToolTip(d) == null) InitializeToolTip(slider);
 
                 var tt = GetToolTip(d);
@@ -78,6 +78,11 @@ namespace BelsaTra.GarmeRix
             SetToolTip(slider, toolTip);
             // Turns off the built-in value tooltip so two tooltips are not shown together.
             slider.AutoToolTipPlacement = AutoToolTipPlacement.None;
+            // Handlers left from a tooltip that cleared content dropped are taken off first, so
+            // each is attached once.
+            slider.MouseEnter -= Slider_MouseEnter;
+            slider.MouseLeave -= Slider_MouseLeave;
+            slider.ValueChanged -= Slider_ValueChanged;
             slider.MouseEnter += Slider_MouseEnter;
             slider.MouseLeave += Slider_MouseLeave;
             slider.ValueChanged += Slider_ValueChanged;

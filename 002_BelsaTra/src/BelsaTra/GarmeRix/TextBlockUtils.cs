@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -14,6 +15,13 @@ namespace BelsaTra.GarmeRix
             typeof(bool),
             typeof(TextBlockUtils),
             new PropertyMetadata(false, OnAutoTooltipPropertyChanged));
+
+        /// <summary>
+        /// Reports changes of a TextBlock's text, bound or set, since new text can be trimmed or
+        /// fit without any change of the block's size.
+        /// </summary>
+        private static readonly DependencyPropertyDescriptor TextDescriptor =
+            DependencyPropertyDescriptor.FromProperty(TextBlock.TextProperty, typeof(TextBlock));
 
         public static bool GetAutoTooltip(DependencyObject obj)
         {
@@ -34,10 +42,12 @@ namespace BelsaTra.GarmeRix
                 textBlock.TextTrimming = TextTrimming.CharacterEllipsis;
                 ComputeAutoTooltip(textBlock);
                 textBlock.SizeChanged += TextBlock_SizeChanged;
+                TextDescriptor.AddValueChanged(textBlock, TextBlock_TextChanged);
             }
             else
             {
                 textBlock.SizeChanged -= TextBlock_SizeChanged;
+                TextDescriptor.RemoveValueChanged(textBlock, TextBlock_TextChanged);
             }
         }
 
@@ -45,6 +55,11 @@ namespace BelsaTra.GarmeRix
         {
             var textBlock = sender as TextBlock;
             ComputeAutoTooltip(textBlock);
+        }
+
+        private static void TextBlock_TextChanged(object sender, EventArgs e)
+        {
+            ComputeAutoTooltip(sender as TextBlock);
         }
 
         private static void ComputeAutoTooltip(TextBlock textBlock)
@@ -109,16 +124,23 @@ namespace BelsaTra.GarmeRix
             if ((bool)e.NewValue)
             {
                 textBlock.SizeChanged += OnTextBlock_SizeChanged;
+                TextDescriptor.AddValueChanged(textBlock, OnTextBlock_TextChanged);
             }
             else
             {
                 // Disabling resets the flag so a stale true is not left behind.
                 textBlock.SizeChanged -= OnTextBlock_SizeChanged;
+                TextDescriptor.RemoveValueChanged(textBlock, OnTextBlock_TextChanged);
                 SetIsTextTrimmed(d, false);
             }
         }
 
         private static void OnTextBlock_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            TriggerTextRecalculation(sender as TextBlock);
+        }
+
+        private static void OnTextBlock_TextChanged(object sender, EventArgs e)
         {
             TriggerTextRecalculation(sender as TextBlock);
         }

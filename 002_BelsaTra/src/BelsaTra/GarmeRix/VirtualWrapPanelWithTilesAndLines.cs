@@ -111,19 +111,25 @@ namespace BelsaTra.GarmeRix {
     }
 
     protected WrapType? lastWrapMode = null;
+    protected double lastTileWidth, lastTileHeight, lastLineHeight;
 
     protected void saveMeasureParams() {
       lastWrapMode = WrapMode;
+      lastTileWidth = TileWidth;
+      lastTileHeight = TileHeight;
+      lastLineHeight = LineHeight;
     }
     protected bool measureParamsChanged() {
       if (!lastWrapMode.HasValue || lastWrapMode.Value != WrapMode) return true;
+      // TileWidth follows UseExtraLargeTileWidth, so a change of that flag counts too.
+      if (lastTileWidth != TileWidth || lastTileHeight != TileHeight || lastLineHeight != LineHeight) return true;
       return false;
     }
 
     protected override bool UpdateScrollInfo(Size availableSize) {
       var sizeChanged = base.UpdateScrollInfo(availableSize);
-      // The layout is also rebuilt when WrapMode changed since the last compute, even if the size
-      // did not change.
+      // The layout is also rebuilt when WrapMode or a tile or line size changed since the last
+      // compute, even if the size did not change.
       if(!sizeChanged) sizeChanged = measureParamsChanged();
       if(sizeChanged) {
         computeSizeOfItems();
@@ -224,6 +230,9 @@ namespace BelsaTra.GarmeRix {
     }
 
     private void alignLines(double panelWidth) {
+      // Every pass starts from the computed positions, so a previous alignment is undone first.
+      foreach (PanelItemData data in panelItemsData)
+        data.setRealPosition(0, 0);
       if (HorizontalContentAlignment == HorizontalAlignment.Left) // nothing to do
         return;
       for (int firstIndex = 0; firstIndex < panelItemsData.Length; ) {
@@ -432,7 +441,7 @@ namespace BelsaTra.GarmeRix {
         // above the current item if the focus is already there.
         nextIndex = Array.FindIndex(panelItemsData, (item) => offset <= item.Position.Top);
         if (nextIndex == -1) nextIndex = 0;
-        if (currentItemIndex <= nextIndex) {
+        if (currentItemIndex != -1 && currentItemIndex <= nextIndex) {
           offset = Math.Floor(panelItemsData[currentItemIndex].Position.Top - ViewportHeight);
           nextIndex = Array.FindIndex(panelItemsData, (item) => offset <= item.Position.Top);
           if (nextIndex == -1) nextIndex = 0;

@@ -188,10 +188,12 @@ namespace BelsaTra.GarmeRix
 				me.textBoxGrayed.Visibility = Visibility.Hidden;		// when I set HasText in e.g. TextChanged event of textBoxNormal, the textBoxGrayed remains visible - therefore I hide it here
 
 				// With overlay content and no focus, the text is hidden by painting it in the
-				// background colour; the old brush is kept so focus can restore it.
+				// background colour; the old brush is kept so focus can restore it, and a brush
+				// already kept from an earlier hiding is not overwritten.
 				if (!me.textBoxNormal.IsKeyboardFocused && me.labelDisplayContent.Content != null)
 				{
-					me.foregroundOfNormalTextBox = me.textBoxNormal.Foreground;
+					if (me.foregroundOfNormalTextBox == null)
+						me.foregroundOfNormalTextBox = me.textBoxNormal.Foreground;
 					me.textBoxNormal.Foreground = me.textBoxNormal.Background;
 
 					me.labelDisplayContent.Visibility = Visibility.Visible;

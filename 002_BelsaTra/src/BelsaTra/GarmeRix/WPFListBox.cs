@@ -165,10 +165,12 @@ namespace BelsaTra.GarmeRix
 		}
 
 		/// <summary>
-		/// Each call replaces the manager with a new one for this list, with drag and drop enabled.
+		/// Each call replaces the manager with a new one for this list, with drag and drop enabled;
+		/// the previous manager's drag and drop is switched off first.
 		/// </summary>
 		public void SetIDragDropPlaylist(IDragDropPlaylist dragDropPlaylist)
 		{
+			dragDropListBoxManager?.EnableDragAndDrop(false);
 			dragDropListBoxManager = new WPFListBoxDragDropManager(this, dragDropPlaylist);
 
 			dragDropListBoxManager.EnableDragAndDrop(true); 

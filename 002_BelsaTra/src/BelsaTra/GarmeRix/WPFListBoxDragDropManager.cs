@@ -34,8 +34,7 @@ namespace BelsaTra.GarmeRix
 		}
 
 		/// <summary>
-		/// True from the moment the pointer passes the drag threshold until the next left-button
-		/// release seen by the list box.
+		/// True from the moment the pointer passes the drag threshold until the drag ends.
 		/// </summary>
 		public bool IsDragAndDropInProgress()
 		{
@@ -177,6 +176,8 @@ namespace BelsaTra.GarmeRix
 					dragInited = false;
 					isDragAndDropInProgress = true;
 					doDrag(sender, e);
+					// The drag loop takes the button release, so the end of the drag is marked here.
+					isDragAndDropInProgress = false;
 				}
 			}
 		}

@@ -16,13 +16,9 @@ namespace BelsaTra.GarmeRix
 			{
 				if (!IsDataValid(e.DataObject))
 				{
-					// Invalid pasted data is replaced with empty text and the paste goes ahead, so
-					// nothing is inserted.
-					var data = new DataObject();
-					data.SetText(String.Empty);
-
-					e.DataObject = data;
-					e.Handled = false;
+					// Invalid pasted data cancels the paste, so nothing is inserted and a selection
+					// stays as it is.
+					e.CancelCommand();
 				}
 			}));
 		}
@@ -41,7 +37,7 @@ namespace BelsaTra.GarmeRix
 				e.Handled = true;
 				e.Effects = DragDropEffects.None;
 			}
-			base.OnDragEnter(e);
+			base.OnDragOver(e);
 		}
 
 		protected override void OnPreviewTextInput(TextCompositionEventArgs e)

@@ -106,7 +106,7 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
             // old state's shortcut is dropped.
             if (!string.IsNullOrEmpty(currentStateItem.InputGestureText) && CommandMenu != null)
             {
-                var keyGesture = KeyGestureHelper.GetKeyGesture(InputGestureText);
+                var keyGesture = KeyGestureHelper.GetKeyGesture(currentStateItem.InputGestureText);
                 var inputBinding = CommandMenu.InputBindings.OfType<InputBinding>()
                     .FirstOrDefault(i => string.Equals(keyGesture?.DisplayString, (i.Gesture as KeyGesture)?.DisplayString));
                 if (inputBinding != null)

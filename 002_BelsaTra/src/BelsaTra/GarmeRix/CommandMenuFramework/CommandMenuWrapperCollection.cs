@@ -27,6 +27,19 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
         }
 
         /// <summary>
+        /// Drops the element's wrapper; if it showed the overlay last, it is no longer the last.
+        /// </summary>
+        public void Remove(FrameworkElement parent)
+        {
+            CommandMenuWrapper wrapper = this[parent];
+            if (wrapper == null)
+                return;
+            wrappers.Remove(parent);
+            if (LastVisibleWrapper == wrapper)
+                LastVisibleWrapper = null;
+        }
+
+        /// <summary>
         /// The wrapper that showed the overlay last.
         /// </summary>
         public CommandMenuWrapper LastVisibleWrapper { get; set; }

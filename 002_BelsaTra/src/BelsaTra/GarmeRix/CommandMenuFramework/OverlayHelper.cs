@@ -149,9 +149,9 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
     #region AdditionalCommandMenus
 
     /// <summary>
-    /// A collection alternative to the numbered slots. Only a replacement of the whole collection
-    /// is handled, because the collection raises no change events, so Add after assignment
-    /// registers nothing.
+    /// A collection alternative to the numbered slots. A replacement of the whole collection is
+    /// handled here; once assigned, the collection registers and unregisters the menus added to
+    /// or removed from it.
     /// </summary>
     public static readonly DependencyProperty AdditionalCommandMenusProperty = DependencyProperty.RegisterAttached(
         "AdditionalCommandMenus", typeof(CommandMenuCollection), typeof(OverlayHelper),
@@ -183,6 +183,10 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
         UnregisterCommandMenu(d, oldItem);
       foreach (CommandMenu newItem in (e.NewValue as CommandMenuCollection)?.OfType<CommandMenu>() ?? new CommandMenuCollection())
         RegisterCommandMenu(d, newItem);
+      if (e.OldValue is CommandMenuCollection oldCollection)
+        oldCollection.Owner = null;
+      if (e.NewValue is CommandMenuCollection newCollection)
+        newCollection.Owner = d;
     }
     #endregion
 
@@ -258,23 +262,25 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
 
     // ---------------------------------------------------------------
 
-    private static void RegisterCommandMenu(DependencyObject d, CommandMenu commandMenu)
+    internal static void RegisterCommandMenu(DependencyObject d, CommandMenu commandMenu)
     { 
       // A DependencyObject that is not a FrameworkElement still passes this check, and the wrapper
       // is then keyed by a null parent.
       FrameworkElement addRorner = d as FrameworkElement;
       if (commandMenu == null || d == null)
         return;
-      // Setting a new wrapper replaces any existing entry for this element.
+      // A new wrapper replaces any existing entry for this element, which is disposed first.
+      GetCommandMenuWrapper(commandMenu, addRorner)?.Dispose();
       SetCommandMenuWrapper(commandMenu, addRorner, CommandMenuWrapperFactory.Create(addRorner, commandMenu));
     }
 
-    private static void UnregisterCommandMenu(DependencyObject d, CommandMenu commandMenu)
+    internal static void UnregisterCommandMenu(DependencyObject d, CommandMenu commandMenu)
     {
       if (commandMenu == null)
         return;
-      // Only disposal happens here. The collection entry is overwritten on the next registration.
+      // The wrapper is disposed and dropped from the menu's collection.
       GetCommandMenuWrapper(commandMenu, d as FrameworkElement)?.Dispose();
+      GetCommandMenuWrappers(commandMenu).Remove(d as FrameworkElement);
     }
 
     // ---------------------------------------------------------------
