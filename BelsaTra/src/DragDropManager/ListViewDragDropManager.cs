@@ -191,20 +191,20 @@ namespace DragDropManager
 
             Point position = m_DragInfo.DragStartPosition;
 
-            Point data = e.GetPosition(sender as IInputElement);
+            Point currentPosition = e.GetPosition(sender as IInputElement);
             // The movement must exceed the system drag distance on either axis before the drag
             // begins.
-            if (Math.Abs(data.X - position.X) > SystemParameters.MinimumHorizontalDragDistance ||
-                Math.Abs(data.Y - position.Y) > SystemParameters.MinimumVerticalDragDistance)
+            if (Math.Abs(currentPosition.X - position.X) > SystemParameters.MinimumHorizontalDragDistance ||
+                Math.Abs(currentPosition.Y - position.Y) > SystemParameters.MinimumVerticalDragDistance)
             {
                 InitializeDrag(m_DragInfo);
 
                 if (m_DragInfo.Effects != DragDropEffects.None && m_DragInfo.Data != null)
                 {
-                    DataObject data1 = new DataObject(typeof(ItemType), m_DragInfo.Data);
+                    DataObject dataObject = new DataObject(typeof(ItemType), m_DragInfo.Data);
                     // DoDragDrop blocks until the drop or the cancel. The state is then cleared so
                     // the next press starts fresh.
-                    DragDrop.DoDragDrop(m_DragInfo.VisualSource, data1, m_DragInfo.Effects);
+                    DragDrop.DoDragDrop(m_DragInfo.VisualSource, dataObject, m_DragInfo.Effects);
                     m_DragInfo = null;
                 }
             }
@@ -358,20 +358,20 @@ namespace DragDropManager
                     int count = 0;
                     first = this.listBox.GetFirstVisibleIndex();
                     count = (this.listBox.GetLastVisibleIndex() - first) + 1;
-                    double height1 = getItemsHeight(first,count);
+                    double visibleItemsHeight = getItemsHeight(first,count);
                     
                     ItemsPresenter presenter = GUIUtils.FindVisualChild<ItemsPresenter>(listBox);
                     // The first flag is true for item_target and both. The second is true for
                     // list_target and both.
                     this.dropAdorner.UpdatePosition(dropInfo, dropInfo.DragInfo.DropTarget == DragInfo.eDropTarget.both || dropInfo.DragInfo.DropTarget == DragInfo.eDropTarget.item_target, dropInfo.DragInfo.DropTarget == DragInfo.eDropTarget.both || dropInfo.DragInfo.DropTarget == DragInfo.eDropTarget.list_target);
-                    this.dropAdorner.SetAdornerBounds(new Rect(new Size(presenter.ActualWidth,presenter.ActualHeight-height1)),true);
-                    this.dropAdorner.SetOffsets(0, this.listBox.ActualHeight - presenter.ActualHeight + height1);
+                    this.dropAdorner.SetAdornerBounds(new Rect(new Size(presenter.ActualWidth,presenter.ActualHeight-visibleItemsHeight)),true);
+                    this.dropAdorner.SetOffsets(0, this.listBox.ActualHeight - presenter.ActualHeight + visibleItemsHeight);
                 }
                 else
                 {
-                    Rect boundsListView = new Rect(new Point(0, 0), dropInfo.VisualTargetItem.RenderSize);
+                    Rect targetItemBounds = new Rect(new Point(0, 0), dropInfo.VisualTargetItem.RenderSize);
                     this.dropAdorner.UpdatePosition(dropInfo, dropInfo.DragInfo.DropTarget == DragInfo.eDropTarget.both || dropInfo.DragInfo.DropTarget == DragInfo.eDropTarget.item_target, dropInfo.DragInfo.DropTarget == DragInfo.eDropTarget.both || dropInfo.DragInfo.DropTarget == DragInfo.eDropTarget.list_target);
-                    this.dropAdorner.SetAdornerBounds(boundsListView, dropInfo.DragInfo.DropTarget == DragInfo.eDropTarget.both || dropInfo.DragInfo.DropTarget == DragInfo.eDropTarget.item_target);
+                    this.dropAdorner.SetAdornerBounds(targetItemBounds, dropInfo.DragInfo.DropTarget == DragInfo.eDropTarget.both || dropInfo.DragInfo.DropTarget == DragInfo.eDropTarget.item_target);
                     // The offset is the target item's top edge in list coordinates. The X of 5
                     // does not affect Y.
                     this.dropAdorner.SetOffsets(0, dropInfo.VisualTargetItem.TranslatePoint(new Point(5,0), this.listBox).Y);

@@ -123,12 +123,12 @@ namespace GarmeRix
                 }
             }
 
-            float[] brightness_count = new float[10];
+            float[] saturation_count = new float[10];
             float[] sum_brightness = new float[10];
             float[] sum_total = new float[10];
             for (int i = 0; i < 10; i++)
             {
-                brightness_count[i] = 0;
+                saturation_count[i] = 0;
                 sum_brightness[i] = 0;
                 sum_total[i] = 0;
             }
@@ -159,7 +159,7 @@ namespace GarmeRix
                     if (color_px.GetBrightness() <= 0f) overall_saturation = 0f;
 
                     if (saturation >= 10) saturation = 9;
-                    brightness_count[saturation] += 1f * overall_saturation; // trying to bias toward objects with more overall color
+                    saturation_count[saturation] += 1f * overall_saturation; // trying to bias toward objects with more overall color
                     sum_total[saturation]++;
                     sum_brightness[saturation] += color_px.GetBrightness();
                 }
@@ -169,25 +169,24 @@ namespace GarmeRix
             float max2 = 0;
             for (int h = 0; h < 10; h++)
             {
-                if (brightness_count[h] > max2)
+                if (saturation_count[h] > max2)
                 {
-                    max2 = brightness_count[h];
+                    max2 = saturation_count[h];
                     max_index2 = h;
                 }
             }
 
-            double avgSat = 0.5;
-            double avgLight = 0;
+            double avgBrightness = 0.5;
+            double avgSaturation = 0;
             if (max_index2 != -1)
             {
-                // Despite its name avgSat holds the mean brightness of the winning band, and
-                // avgLight the band's mid saturation, e.g. band 6 gives 0.65.
-                avgSat = sum_brightness[max_index2] / sum_total[max_index2];
-                avgLight = (max_index2 + 0.5) / 10;
+                // avgBrightness is the mean brightness of the winning band, and avgSaturation the
+                // band's mid saturation, e.g. band 6 gives 0.65.
+                avgBrightness = sum_brightness[max_index2] / sum_total[max_index2];
+                avgSaturation = (max_index2 + 0.5) / 10;
             }
 
-            // Arguments are passed as hue, then saturation (avgLight), then brightness (avgSat).
-            Color pickedcolor = ConvertHsbToRgb((double)max_index, avgLight, avgSat);
+            Color pickedcolor = ConvertHsbToRgb((double)max_index, avgSaturation, avgBrightness);
 
             return pickedcolor;
         }

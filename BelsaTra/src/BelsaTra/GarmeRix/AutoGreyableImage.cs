@@ -31,11 +31,11 @@ namespace BelsaTra.GarmeRix
     private static void OnAutoGreyScaleImageIsEnabledPropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs args)
     {
       AutoGreyableImage image = source as AutoGreyableImage;
-      Boolean booleanArg = Convert.ToBoolean(args.NewValue);
+      Boolean isEnabled = Convert.ToBoolean(args.NewValue);
 
       if (image != null && image.Source != null)
       {
-        if (!booleanArg)
+        if (!isEnabled)
         {
           // convert image to greyscale
           BitmapSource bitmapImage = null;

@@ -47,8 +47,8 @@ namespace BelsaTra.GarmeRix
     /// </summary>
     private void Zoom()
     {
-      double isZoomable = (double)Application.Current.FindResource("appZoom");
-      LayoutTransform = new ScaleTransform(isZoomable, isZoomable);
+      double zoom = (double)Application.Current.FindResource("appZoom");
+      LayoutTransform = new ScaleTransform(zoom, zoom);
     }
 
     public static DependencyProperty ResizeModeProperty =
@@ -183,8 +183,8 @@ namespace BelsaTra.GarmeRix
 
     private void AdjustToDPI()
     {
-      double isZoomable = (double)Application.Current.FindResource("appZoom");
-      LayoutTransform = new ScaleTransform(isZoomable, isZoomable);
+      double zoom = (double)Application.Current.FindResource("appZoom");
+      LayoutTransform = new ScaleTransform(zoom, zoom);
     }
 
     private double? baseHorizontalOffset;

@@ -1,6 +1,3 @@
-using align = System.Windows;
-using ctrl = System.Windows.Controls;
-using prim = System.Windows.Controls.Primitives;
 using System.Windows;
 using System.Windows.Controls;
 using System.Collections;
@@ -89,7 +86,7 @@ namespace BelsaTra.GarmeRix
 					offset = sp.GetItemOffset(uiElement);
 				}
 
-				if (sp.Orientation == ctrl.Orientation.Horizontal)
+				if (sp.Orientation == Orientation.Horizontal)
 					sp.SetHorizontalOffset(offset);
 				else
 					sp.SetVerticalOffset(offset);
@@ -136,8 +133,8 @@ namespace BelsaTra.GarmeRix
 
 			// Bounds are taken in the panel's coordinates; any overlap with the panel area counts,
 			// so partly clipped items are visible, but an item that only touches an edge is not.
-			align.Rect bounds = element.TransformToAncestor(parent).TransformBounds(new Rect(0.0, 0.0, element.ActualWidth, element.ActualHeight));
-			align.Rect rect = new align.Rect(0.0, 0.0, parent.ActualWidth, parent.ActualHeight);
+			Rect bounds = element.TransformToAncestor(parent).TransformBounds(new Rect(0.0, 0.0, element.ActualWidth, element.ActualHeight));
+			Rect rect = new Rect(0.0, 0.0, parent.ActualWidth, parent.ActualHeight);
 			return bounds.Left < rect.Right && bounds.Right > rect.Left && bounds.Top < rect.Bottom && bounds.Bottom > rect.Top;
 		}
 	}

@@ -19,7 +19,7 @@ namespace BelsaTra.GarmeRix
 					// Scroll by pixels instead of by whole items.
 					sv.CanContentScroll = false;
 					// Suppresses the context menu on the drop-down's scroll area.
-					sv.ContextMenuOpening += (obje, e) =>
+					sv.ContextMenuOpening += (s, e) =>
 					{
 						e.Handled = true;
 					};

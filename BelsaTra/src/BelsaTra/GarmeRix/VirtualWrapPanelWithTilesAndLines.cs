@@ -405,11 +405,11 @@ namespace BelsaTra.GarmeRix {
       System.Windows.Controls.ItemContainerGenerator generator =ItemContainerGenerator.GetItemContainerGeneratorForPanel(this);
       System.Windows.Controls.UIElementCollection children = InternalChildren;
       int itemCount = owner.Items.Count;
-      int child = 0;
+      int focusLevel = 0;
 
-      // child receives how deep in the container the focused element sits, so focus can be
+      // focusLevel receives how deep in the container the focused element sits, so focus can be
       // restored at the same depth below.
-      int currentItemIndex = BelsaTra.Utils.GUIUtils.FindIndexFromContainer(generator, System.Windows.Input.Keyboard.FocusedElement as UIElement, ref child);
+      int currentItemIndex = BelsaTra.Utils.GUIUtils.FindIndexFromContainer(generator, System.Windows.Input.Keyboard.FocusedElement as UIElement, ref focusLevel);
       int nextIndex = -1;
       int nextIndexIncrement = 0;
       if (nav == Navigation.OneLineDown) {
@@ -471,7 +471,7 @@ namespace BelsaTra.GarmeRix {
       }
       DependencyObject next = generator.ContainerFromIndex(nextIndex);
       if (next != null) {
-        int level = child;
+        int level = focusLevel;
         // Descends through first children to the same depth as the previously focused element.
         while (level>0) {
           next = VisualTreeHelper.GetChild(next, 0);

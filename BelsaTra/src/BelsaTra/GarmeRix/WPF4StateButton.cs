@@ -171,8 +171,8 @@ namespace BelsaTra.GarmeRix
      /// </summary>
      private static void OnAnyChange(DependencyObject d, DependencyPropertyChangedEventArgs e)
      {
-      var WPF4StateButton = (WPF4StateButton)d;
-      WPF4StateButton.UpdateButton();
+      var button = (WPF4StateButton)d;
+      button.UpdateButton();
      }
 
      /// <summary>

@@ -96,8 +96,8 @@ namespace BelsaTra.GarmeRix
      /// </summary>
      private static void OnAnyChange(DependencyObject d, DependencyPropertyChangedEventArgs e)
      {
-      var WPF4StateButtonWithUnderLine = (WPF4StateButtonWithUnderLine)d;
-      WPF4StateButtonWithUnderLine.UpdateButton();
+      var button = (WPF4StateButtonWithUnderLine)d;
+      button.UpdateButton();
      }
 
      /// <summary>

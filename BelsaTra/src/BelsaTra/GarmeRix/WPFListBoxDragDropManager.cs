@@ -376,14 +376,14 @@ namespace BelsaTra.GarmeRix
 
 			ListBox sourceListBox = GenUtils.GetDragSource<ListBox>(e.Data);
 			// True when the drag started in this same list box.
-			bool isPlaylistItservde = sourceListBox == sender;
+			bool fromSameListBox = sourceListBox == sender;
 
 			// drop file paths
 			string[] files = GenUtils.GetDragMOPFilePaths(e.Data);
 
 			if (files != null)
 			{
-				if (dragDropPlaylist != null) dragDropPlaylist.doFilesDropOnListBox(files, dropIndex, isPlaylistItservde);
+				if (dragDropPlaylist != null) dragDropPlaylist.doFilesDropOnListBox(files, dropIndex, fromSameListBox);
 			}
 			else
 			{
@@ -392,7 +392,7 @@ namespace BelsaTra.GarmeRix
 
 				if (cachedFiles != null)
 				{
-					if (dragDropPlaylist != null) dragDropPlaylist.doFilesDropOnListBox(cachedFiles, dropIndex, isPlaylistItservde);
+					if (dragDropPlaylist != null) dragDropPlaylist.doFilesDropOnListBox(cachedFiles, dropIndex, fromSameListBox);
 				}
 				else
 				{
@@ -400,7 +400,7 @@ namespace BelsaTra.GarmeRix
 
 					if (files != null)
 					{
-						if (dragDropPlaylist != null) dragDropPlaylist.doFilesDropOnListBox(files, dropIndex, isPlaylistItservde);
+						if (dragDropPlaylist != null) dragDropPlaylist.doFilesDropOnListBox(files, dropIndex, fromSameListBox);
 					}
 					else
 					{
@@ -408,7 +408,7 @@ namespace BelsaTra.GarmeRix
 						string[] playlists = GenUtils.getDragMOPPlaylists(e.Data);
 						if (playlists != null)
 						{
-							if (dragDropPlaylist != null) dragDropPlaylist.onPlaylistsDropOnListBox(playlists, dropIndex, isPlaylistItservde);
+							if (dragDropPlaylist != null) dragDropPlaylist.onPlaylistsDropOnListBox(playlists, dropIndex, fromSameListBox);
 						}
 						else
 						{
@@ -424,7 +424,7 @@ namespace BelsaTra.GarmeRix
 									byte[] ba = new byte[msdata.Length];
 									msdata.Read(ba, 0, (int)msdata.Length);
 
-									dragDropPlaylist.doSearchLinksDropOnListBox(ba, dropIndex, isPlaylistItservde);
+									dragDropPlaylist.doSearchLinksDropOnListBox(ba, dropIndex, fromSameListBox);
 								}
 								msdata.Dispose();
 							}

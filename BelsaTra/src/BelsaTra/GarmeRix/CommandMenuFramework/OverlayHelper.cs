@@ -266,12 +266,12 @@ namespace BelsaTra.GarmeRix.CommandMenuFramework
     { 
       // A DependencyObject that is not a FrameworkElement still passes this check, and the wrapper
       // is then keyed by a null parent.
-      FrameworkElement addRorner = d as FrameworkElement;
+      FrameworkElement parent = d as FrameworkElement;
       if (commandMenu == null || d == null)
         return;
       // A new wrapper replaces any existing entry for this element, which is disposed first.
-      GetCommandMenuWrapper(commandMenu, addRorner)?.Dispose();
-      SetCommandMenuWrapper(commandMenu, addRorner, CommandMenuWrapperFactory.Create(addRorner, commandMenu));
+      GetCommandMenuWrapper(commandMenu, parent)?.Dispose();
+      SetCommandMenuWrapper(commandMenu, parent, CommandMenuWrapperFactory.Create(parent, commandMenu));
     }
 
     internal static void UnregisterCommandMenu(DependencyObject d, CommandMenu commandMenu)
