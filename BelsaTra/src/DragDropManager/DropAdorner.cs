@@ -52,7 +52,7 @@ namespace DragDropManager {
             line.IsHitTestVisible = false; 
 
             rectangle = new System.Windows.Shapes.Rectangle();
-            rectangle.Fill = (System.Windows.Media.Brush)GetBrush_PreviewToLocal(); 
+            rectangle.Fill = GetBrush_PreviewToLocal(); 
             rectangle.StrokeThickness = 2.0;
             rectangle.Width = size.Width;
 

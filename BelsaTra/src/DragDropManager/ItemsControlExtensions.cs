@@ -32,20 +32,5 @@ namespace DragDropManager
                 return new[] { selector.SelectedItem };
             return Enumerable.Empty<object>();
         }
-
-        public static bool CanSelectMultipleItems(this ItemsControl itemsControl)
-        {
-            if (itemsControl is MultiSelector)
-                return true;
-            return itemsControl is ListBox listBox && listBox.SelectionMode != SelectionMode.Single;
-        }
-
-        /// <summary>
-        /// Whether source holds an item equal to item.
-        /// </summary>
-        public static bool Contains(this IEnumerable source, object item)
-        {
-            return source.Cast<object>().Any(o => Equals(o, item));
-        }
     }
 }

@@ -168,18 +168,6 @@ namespace DragDropManager
                 // Note that i pass in the SubResourceName, so i
                 // can specify what is to be draggable and what not...
                 m_DragInfo = new DragInfo(sender, e, subresourceName);
-
-                ItemsControl ic = sender as ItemsControl;
-
-                if (m_DragInfo.VisualSourceItem != null && ic != null && ic.CanSelectMultipleItems())
-                {
-                    IEnumerable items = ic.GetSelectedItems();
-                    IEnumerable _itms = from itm in items.Cast<object>() where itm == m_DragInfo.SourceItem select itm;
-
-                    if (_itms.Contains(m_DragInfo.SourceItem))
-                    {
-                    }
-                }
             }
         }
 
@@ -354,10 +342,8 @@ namespace DragDropManager
                 // 170 high at offset 130.
                 if(dropInfo.DropOnEmptySpace)
                 {
-                    int first = 0;
-                    int count = 0;
-                    first = this.listBox.GetFirstVisibleIndex();
-                    count = (this.listBox.GetLastVisibleIndex() - first) + 1;
+                    int first = this.listBox.GetFirstVisibleIndex();
+                    int count = (this.listBox.GetLastVisibleIndex() - first) + 1;
                     double visibleItemsHeight = getItemsHeight(first,count);
                     
                     ItemsPresenter presenter = GUIUtils.FindVisualChild<ItemsPresenter>(listBox);

@@ -186,9 +186,7 @@ namespace GarmeRix
                 avgSaturation = (max_index2 + 0.5) / 10;
             }
 
-            Color pickedcolor = ConvertHsbToRgb((double)max_index, avgSaturation, avgBrightness);
-
-            return pickedcolor;
+            return ConvertHsbToRgb(max_index, avgSaturation, avgBrightness);
         }
 
         private static Color ConvertHsbToRgb(double h, double s, double b)

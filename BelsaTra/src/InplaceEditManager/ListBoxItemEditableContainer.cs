@@ -445,7 +445,7 @@ namespace InplaceEditManager
                 eventInProgress = editEvent;
                 // If the list box is not a ListBoxWithEditableItems the cast gives null and the
                 // event-args constructor throws.
-                ListBoxEditItemModeEventArgs newArgs = new ListBoxEditItemModeEventArgs(ListBoxEditItemModeEvent, (object)listBox as ListBoxWithEditableItems);
+                ListBoxEditItemModeEventArgs newArgs = new ListBoxEditItemModeEventArgs(ListBoxEditItemModeEvent, listBox as ListBoxWithEditableItems);
                 newArgs.ClickItem = item;
                 newArgs.ItemName = name;
                 newArgs.ClickPosition = position;

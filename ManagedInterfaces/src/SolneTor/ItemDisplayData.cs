@@ -559,7 +559,7 @@ namespace SolneTor
                         // example, no artist, track "3" and title "X" give " - 3 X".
                         if (!string.IsNullOrEmpty(TrackNumber))
                         {
-                            sHeadline += sArtist + " - " + TrackNumber.ToString() + " " + sTitle;
+                            sHeadline += sArtist + " - " + TrackNumber + " " + sTitle;
                         }
                         else if (sArtist == "")
                         {

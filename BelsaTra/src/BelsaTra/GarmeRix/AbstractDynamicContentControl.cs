@@ -69,7 +69,7 @@ namespace BelsaTra.GarmeRix
 
         protected virtual void UpdateViewImpl()
         {
-            using (var hpc = new HpcHelperNET(GetType().Name + ".UpdateView"))
+            using (new HpcHelperNET(GetType().Name + ".UpdateView"))
             {
                 UIElement newView = SelectView();
                 UIElement oldView = Children.Count > 0 ? Children[0] : null;

@@ -23,8 +23,7 @@ namespace BelsaTra.GarmeRix
       _childRect = childRect;
       _child = new System.Windows.Shapes.Rectangle {Width = childRect.Width, Height = childRect.Height, Fill = brush};
       AddVisualChild(_child);
-      var isZoomable = Application.Current.TryFindResource("appZoom") as double? ?? 1;
-      zoom = isZoomable;
+      zoom = Application.Current.TryFindResource("appZoom") as double? ?? 1;
     }
 
     protected override int VisualChildrenCount => 1;

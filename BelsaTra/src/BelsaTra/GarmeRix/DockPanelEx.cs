@@ -27,24 +27,20 @@ namespace BelsaTra.GarmeRix
         {
             // Base measure runs inside the profiler; its result is returned unchanged, so sizing
             // matches a plain DockPanel.
-            Size result = ProfileHelper.Profile(
+            return ProfileHelper.Profile(
                 "MeasureOverride",
                 this,
                 () => base.MeasureOverride(availableSize),
                 availableSize);
-
-            return result;
         }
 
         protected override System.Windows.Size ArrangeOverride(System.Windows.Size arrangeBounds)
         {
-            Size result = ProfileHelper.Profile(
+            return ProfileHelper.Profile(
                 "ArrangeOverride",
                 this,
                 () => base.ArrangeOverride(arrangeBounds),
                 arrangeBounds);
-
-            return result;
         }
     }
 }

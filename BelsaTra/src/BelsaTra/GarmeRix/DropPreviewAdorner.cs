@@ -28,8 +28,7 @@ namespace BelsaTra.GarmeRix
       child.Fill = brush;
       child.IsHitTestVisible = false;
       // Falls back to a zoom of 1 when the "appZoom" resource is missing or not a double.
-      var isZoomable = Application.Current.TryFindResource("appZoom") as double? ?? 1;
-      zoom = isZoomable;
+      zoom = Application.Current.TryFindResource("appZoom") as double? ?? 1;
     }
 
     public double LeftOffset

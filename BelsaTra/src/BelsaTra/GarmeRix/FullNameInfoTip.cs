@@ -261,8 +261,7 @@ namespace BelsaTra.GarmeRix
       var headeredControl = GetHeaderedControl();
       if (headeredControl != null)
       {
-        double height = headeredControl.ActualHeight;
-        Height = height;
+        Height = headeredControl.ActualHeight;
         var offset = PlacementTarget.TranslatePoint(new Point(), headeredControl);
         VerticalOffset -= offset.Y;
 
@@ -284,8 +283,7 @@ namespace BelsaTra.GarmeRix
       {
         // Two pixels taller than the text block, plus five more below, so 16 high text gives a 23
         // high tooltip.
-        double height = textBlock.ActualHeight + 2;
-        Height = height;
+        Height = textBlock.ActualHeight + 2;
 
         var offset = PlacementTarget.TranslatePoint(new Point(), textBlock);
         // The offset is from the target to itself, so this is normally just one pixel up.
@@ -306,8 +304,7 @@ namespace BelsaTra.GarmeRix
     {
       if (PlacementTarget is TextBlock textBlock)
       {
-        double width = textBlock.ActualWidth;
-        Width = width;
+        Width = textBlock.ActualWidth;
 
         var offset = PlacementTarget.TranslatePoint(new Point(), textBlock);
         VerticalOffset -= 1;

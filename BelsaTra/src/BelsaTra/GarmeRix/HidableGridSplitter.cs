@@ -21,8 +21,6 @@ namespace BelsaTra.GarmeRix
     }
     private static void OnDirectionPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-      HidableGridSplitter hsp = d as HidableGridSplitter;
-      GridExpanderDirection newValue = (GridExpanderDirection)e.NewValue;
     }
 
     private GridLength _width;

@@ -435,10 +435,7 @@ namespace BelsaTra.GarmeRix
 
         private static SolidColorBrush GetSolidColorBrush(string resKey)
         {
-            var resObj = GUIUtils.GetResource(resKey, Application.Current.MainWindow.Resources);
-            var resStyle = resObj as SolidColorBrush;
-
-            return resStyle;
+            return GUIUtils.GetResource(resKey, Application.Current.MainWindow.Resources) as SolidColorBrush;
         }
         #endregion Resources
 

@@ -27,24 +27,20 @@ namespace BelsaTra.GarmeRix
         {
             // Base measure runs inside the profiler; the returned size is passed through
             // untouched.
-            Size result = ProfileHelper.Profile(
+            return ProfileHelper.Profile(
                 "MeasureOverride",
                 this,
                 () => base.MeasureOverride(availableSize),
                 availableSize);
-
-            return result;
         }
 
         protected override System.Windows.Size ArrangeOverride(System.Windows.Size arrangeBounds)
         {
-            Size result = ProfileHelper.Profile(
+            return ProfileHelper.Profile(
                 "ArrangeOverride",
                 this,
                 () => base.ArrangeOverride(arrangeBounds),
                 arrangeBounds);
-
-            return result;
         }
     }
 }

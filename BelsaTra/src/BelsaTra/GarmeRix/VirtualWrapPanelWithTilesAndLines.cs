@@ -223,8 +223,7 @@ namespace BelsaTra.GarmeRix {
           default:
             continue;
         }
-        PanelItemData data = new PanelItemData(itemType, childLayoutRect);
-        panelItemsData[i] = data;
+        panelItemsData[i] = new PanelItemData(itemType, childLayoutRect);
       }
       saveMeasureParams();
     }
@@ -403,7 +402,6 @@ namespace BelsaTra.GarmeRix {
         return;
 
       System.Windows.Controls.ItemContainerGenerator generator =ItemContainerGenerator.GetItemContainerGeneratorForPanel(this);
-      System.Windows.Controls.UIElementCollection children = InternalChildren;
       int itemCount = owner.Items.Count;
       int focusLevel = 0;
 

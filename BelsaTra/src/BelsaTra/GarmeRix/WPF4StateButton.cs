@@ -85,25 +85,25 @@ namespace BelsaTra.GarmeRix
 
      public object IconContent0
      {
-      get { return (object)GetValue(IconContent0Property); }
+      get { return GetValue(IconContent0Property); }
       set { SetValue(IconContent0Property, value); }
      }
 
      public object IconContent1
      {
-      get { return (object)GetValue(IconContent1Property); }
+      get { return GetValue(IconContent1Property); }
       set { SetValue(IconContent1Property, value); }
      }
 
      public object IconContent2
      {
-      get { return (object)GetValue(IconContent2Property); }
+      get { return GetValue(IconContent2Property); }
       set { SetValue(IconContent2Property, value); }
      }
 
      public object IconContent3
      {
-      get { return (object)GetValue(IconContent3Property); }
+      get { return GetValue(IconContent3Property); }
       set { SetValue(IconContent3Property, value); }
      }
 
@@ -187,34 +187,32 @@ namespace BelsaTra.GarmeRix
       switch (State)
       {
        case 0:
-        // Without the object cast, the null test on a string would go through string equality; the
-        // cast keeps it a plain reference test.
-        if ((object)ToolTip0 != null) ToolTip = ToolTip0;
-        if ((object)Content0 != null) Content = Content0;
-        if ((object)Icon0 != null) ImageSource = Icon0;
+        if (ToolTip0 != null) ToolTip = ToolTip0;
+        if (Content0 != null) Content = Content0;
+        if (Icon0 != null) ImageSource = Icon0;
         if (IconContent0 != null) IconContent = IconContent0;
         // IsEnabledN is nullable so that null can mean "leave IsEnabled alone"; only true or false
         // changes it.
         if (IsEnabled0.HasValue) IsEnabled = IsEnabled0.Value;
         break;
        case 1:
-        if ((object)ToolTip1 != null) ToolTip = ToolTip1;
-        if ((object)Content1 != null) Content = Content1;
-        if ((object)Icon1 != null) ImageSource = Icon1;
+        if (ToolTip1 != null) ToolTip = ToolTip1;
+        if (Content1 != null) Content = Content1;
+        if (Icon1 != null) ImageSource = Icon1;
         if (IconContent1 != null) IconContent = IconContent1;
         if (IsEnabled1.HasValue) IsEnabled = IsEnabled1.Value;
         break;
        case 2:
-        if ((object)ToolTip2 != null) ToolTip = ToolTip2;
-        if ((object)Content2 != null) Content = Content2;
-        if ((object)Icon2 != null) ImageSource = Icon2;
+        if (ToolTip2 != null) ToolTip = ToolTip2;
+        if (Content2 != null) Content = Content2;
+        if (Icon2 != null) ImageSource = Icon2;
         if (IconContent2 != null) IconContent = IconContent2;
         if (IsEnabled2.HasValue) IsEnabled = IsEnabled2.Value;
         break;
        case 3:
-        if ((object)ToolTip3 != null) ToolTip = ToolTip3;
-        if ((object)Content3 != null) Content = Content3;
-        if ((object)Icon3 != null) ImageSource = Icon3;
+        if (ToolTip3 != null) ToolTip = ToolTip3;
+        if (Content3 != null) Content = Content3;
+        if (Icon3 != null) ImageSource = Icon3;
         if (IconContent3 != null) IconContent = IconContent3;
         if (IsEnabled3.HasValue) IsEnabled = IsEnabled3.Value;
         break;

@@ -66,16 +66,16 @@ namespace BelsaTra.GarmeRix
       switch (State)
       {
        case 0:
-        if ((object)Icon0 != null) Source = Icon0;
+        if (Icon0 != null) Source = Icon0;
         break;
        case 1:
-        if ((object)Icon1 != null) Source = Icon1;
+        if (Icon1 != null) Source = Icon1;
         break;
        case 2:
-        if ((object)Icon2 != null) Source = Icon2;
+        if (Icon2 != null) Source = Icon2;
         break;
        case 3:
-        if ((object)Icon3 != null) Source = Icon3;
+        if (Icon3 != null) Source = Icon3;
         break;
       }
      }

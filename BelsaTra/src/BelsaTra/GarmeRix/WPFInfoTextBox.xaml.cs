@@ -292,7 +292,7 @@ namespace BelsaTra.GarmeRix
 
 		public WPFInfoTextBox()
 		{
-			using (var h = new HpcHelperNET("WPFInfoTextBox.ctor"))
+			using (new HpcHelperNET("WPFInfoTextBox.ctor"))
 			{
 				InitializeComponent();
 			}

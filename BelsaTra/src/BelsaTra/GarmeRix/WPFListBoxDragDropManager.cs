@@ -412,8 +412,6 @@ namespace BelsaTra.GarmeRix
 						}
 						else
 						{
-							string data = e.Data.ToString();
-
 							// drop search links
 							MemoryStream msdata = GenUtils.GetDragSearchLinks(e.Data);
 							if (msdata != null)

@@ -57,7 +57,7 @@ namespace BelsaTra.GarmeRix
 				User32.GetCursorPos(out cursorClientPos);
 
 				System.Windows.IInputElement inputElement = InputHitTest(
-					PointFromScreen(new System.Windows.Point((double)cursorClientPos.x, (double)cursorClientPos.y))
+					PointFromScreen(new System.Windows.Point(cursorClientPos.x, cursorClientPos.y))
 				);
 
 				System.Windows.DependencyObject dobj = inputElement as System.Windows.DependencyObject;
