@@ -136,7 +136,7 @@ namespace BelsaTra.GarmeRix
 			if (dataObject != null)
 			{
 				// Records the element the drag started from inside the data object.
-				dataObject.SetData("{D40E0891-C894-4482-9DF3-BB91660BAA4E}", feSource);
+				dataObject.SetData(GenUtils.DragSourceFormat, feSource);
 
 				// DoDragDrop blocks until the drop completes or is cancelled.
 				DragDrop.DoDragDrop(feSource, dataObject, DragDropEffects.Copy);
