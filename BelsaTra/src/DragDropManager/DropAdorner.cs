@@ -113,9 +113,9 @@ namespace DragDropManager {
 
         public void SetAdornerBounds(System.Windows.Rect itemUnderDrag, bool isDropOnItemAllowed)
         {
-            int percentage = isDropOnItemAllowed ? 3 : 2;
-            double pixel = itemUnderDrag.Height / percentage;
-            System.Windows.Size barSize = new System.Windows.Size(itemUnderDrag.Width, pixel);
+            int parts = isDropOnItemAllowed ? 3 : 2;
+            double barHeight = itemUnderDrag.Height / parts;
+            System.Windows.Size barSize = new System.Windows.Size(itemUnderDrag.Width, barHeight);
             System.Windows.Rect rect = new System.Windows.Rect(0, 0, 0, 0);
             switch (DropPosition)
             {
@@ -135,12 +135,12 @@ namespace DragDropManager {
                     this.line.Height = LINE_HEIGHT;
                     break;
                 case eMousePositionOnItem.middle:
-                    rect = new System.Windows.Rect(new System.Windows.Point(itemUnderDrag.TopLeft.X, itemUnderDrag.TopLeft.Y + pixel), barSize);
+                    rect = new System.Windows.Rect(new System.Windows.Point(itemUnderDrag.TopLeft.X, itemUnderDrag.TopLeft.Y + barHeight), barSize);
                     this.line.Width = 0;
                     this.line.Height = 0;
                     break;
                 case eMousePositionOnItem.bottom:
-                    rect = new System.Windows.Rect(new System.Windows.Point(itemUnderDrag.TopLeft.X, itemUnderDrag.TopLeft.Y + (2 * pixel)), barSize);
+                    rect = new System.Windows.Rect(new System.Windows.Point(itemUnderDrag.TopLeft.X, itemUnderDrag.TopLeft.Y + (2 * barHeight)), barSize);
                     this.line.Width = rect.Size.Width;
                     this.line.Height = LINE_HEIGHT;
                     break;
